@@ -131,6 +131,7 @@ namespace LapperThreads
                 request.Timeout = 10000;
                 // no cache
                 System.Net.Cache.RequestCachePolicy noCachePolicy = new System.Net.Cache.RequestCachePolicy(System.Net.Cache.RequestCacheLevel.NoCacheNoStore);
+                request.CachePolicy = noCachePolicy;
                 // Return a response from the WebRequest
                 WebResponse response = request.GetResponse();
                 // Get the response stream
