@@ -61,7 +61,10 @@ namespace tests
         {
             PubStatUserPB pubStatUserPB = start("KEY");
             pubStatUserPB.retreiveUserPb("Alice");
+            pubStatUserPB.retreiveUserPb("R&D");
             waitFor(pubStatUserPB, "Alice");
+            // a name with a reserved character reaches the service whole
+            Assert.Equal("FXR FE1,", carsAndTracks(waitFor(pubStatUserPB, "R&D")));
 
             Assert.Null(pubStatUserPB.getUserPb("Nobody", "", ""));
             Assert.Equal("XRT BL1R,", carsAndTracks(pubStatUserPB.getUserPb("Alice", "XRT", "BL1R")));

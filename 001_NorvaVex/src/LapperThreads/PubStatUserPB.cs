@@ -123,7 +123,7 @@ namespace LapperThreads
                 string urlcharsPB = "http://www.lfsworld.net/pubstat/get_stat2.php?version=1.4&" +
                     "idk=" + PubStatIdk + "&" +
                     "action=pb&" +
-                    "racer=" + userName;
+                    "racer=" + Uri.EscapeDataString(userName);
 
                 // Creates a Web request based on the URL
                 WebRequest request = WebRequest.Create(urlcharsPB);
