@@ -166,12 +166,12 @@ namespace LapperThreads
 
                         string track = utils.convTrack(tmpRecord[0]);
                         string car = tmpRecord[1];
-                        long lapCount= long.Parse(tmpRecord[5]);
+                        long lapTime= long.Parse(tmpRecord[5]);
 
                         // Records whose sixth field is zero are not kept.
-                        if (lapCount != 0)
+                        if (lapTime != 0)
                         {
-                            tmpArrayPB.Add(new pbInfo(track, car, long.Parse(tmpRecord[2]), long.Parse(tmpRecord[3]), long.Parse(tmpRecord[4]), lapCount, long.Parse(tmpRecord[6]), long.Parse(tmpRecord[7])));
+                            tmpArrayPB.Add(new pbInfo(track, car, long.Parse(tmpRecord[2]), long.Parse(tmpRecord[3]), long.Parse(tmpRecord[4]), lapTime, long.Parse(tmpRecord[6]), long.Parse(tmpRecord[7])));
                         }
                     }
                 }
