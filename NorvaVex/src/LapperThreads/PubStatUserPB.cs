@@ -130,8 +130,7 @@ namespace LapperThreads
                 // 10 s; a timeout throws and is caught below, dropping this user without retry.
                 request.Timeout = 10000;
                 // no cache
-                System.Net.Cache.RequestCachePolicy noCachePolicy = new System.Net.Cache.RequestCachePolicy(System.Net.Cache.RequestCacheLevel.NoCacheNoStore);
-                request.CachePolicy = noCachePolicy;
+                request.CachePolicy = new System.Net.Cache.RequestCachePolicy(System.Net.Cache.RequestCacheLevel.NoCacheNoStore);
                 // Return a response from the WebRequest
                 WebResponse response = request.GetResponse();
                 // Get the response stream
