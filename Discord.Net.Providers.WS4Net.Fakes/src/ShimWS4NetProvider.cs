@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Reflection;
 using Microsoft.QualityTools.Testing.Fakes;
 using Microsoft.QualityTools.Testing.Fakes.Shims;
 
@@ -37,7 +38,7 @@ namespace Discord.Net.Providers.WS4Net.Fakes
 
         public static FakesDelegates.Action StaticConstructor
         {
-            [ShimMethod(".cctor", 40)]
+            [ShimMethod(".cctor", (int)(BindingFlags.Static | BindingFlags.NonPublic))]
             set
             {
                 // Replaces the type initializer, a non-public static method with no parameters and
